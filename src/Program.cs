@@ -47,6 +47,7 @@ namespace DLLAnalyzer
                             }
                         }
                     }
+                    module.Dispose();
                 }
 
                 // Serialize it into JSON and dump it to the output path.
