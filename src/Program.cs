@@ -30,8 +30,7 @@ namespace DLLAnalyzer
                 HashSet<string> set = new HashSet<string>();
                 foreach (string initPackagePath in initPackagePaths)
                 {
-                    ModuleDefinition module = null;
-                    module = ModuleDefinition.ReadModule(initPackagePath);
+                    ModuleDefinition module = ModuleDefinition.ReadModule(initPackagePath);
 
                     foreach (var type in module.Types)
                     {
